@@ -1,0 +1,28 @@
+/*
+ * Tween direction and enable/disable conditions; DisableCondition uses the same -1, 0 and 1 values
+ * as Direction's Reverse, Toggle and Forward.
+ */
+using UnityEngine;
+
+namespace AnimationOrTween
+{
+	public enum Direction
+	{
+		Reverse = -1,
+		Toggle = 0,
+		Forward = 1,
+	}
+	
+	public enum EnableCondition
+	{
+		DoNothing = 0,
+		EnableThenPlay,
+	}
+	
+	public enum DisableCondition
+	{
+		DisableAfterReverse = -1,
+		DoNotDisable = 0,
+		DisableAfterForward = 1,
+	}
+}

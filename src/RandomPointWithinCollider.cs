@@ -1,0 +1,32 @@
+/*
+ * Picks a uniformly random point inside a box collider's scaled extents, then rotates and offsets
+ * it by the collider's transform.
+ */
+using UnityEngine;
+
+public static class  RandomPointWithinCollider {
+
+	public static Vector3 RandomPointWithin(this BoxCollider col) {
+
+		var scale = col.transform.lossyScale;
+		// This is half the size: size (2,4,2) at unit scale gives x and z in [-1,1] and y in
+		// [-2,2].
+		var centerOfCollider = col.size / 2;
+		var scaledCenter = Vector3.Scale(centerOfCollider, scale);
+
+		var x = Random.Range(-scaledCenter.x,scaledCenter.x);
+		var y = Random.Range(-scaledCenter.y,scaledCenter.y);
+		var z = Random.Range(-scaledCenter.z,scaledCenter.z);
+
+		var randPos = new Vector3(x, y, z);
+
+		var colliderRotation = col.transform.rotation;
+		var rot = colliderRotation * randPos;
+		
+		
+		var center = col.transform.position;
+		return rot + center;
+
+	}
+	
+}

@@ -1,0 +1,22 @@
+/*
+ * Draws a help panel on every GUI pass describing the tweening library. A button opens its
+ * documentation page in the browser.
+ */
+using UnityEngine;
+
+public class SampleInfo : MonoBehaviour {
+	
+	void OnGUI()
+	{
+		GUILayout.Label("iTween can spin, shake, punch, move, handle audio, fade color and transparency \nand much more with each task needing only one line of code.");
+		// Begin and end calls must stay paired, or Unity's layout pass reports an error.
+		GUILayout.BeginHorizontal();
+		GUILayout.Label("iTween works with C#, JavaScript and Boo. For full documentation and examples visit:");
+	    if (GUILayout.Button("http://itween.pixelplacement.com"))
+	    {
+	    	Application.OpenURL("http://itween.pixelplacement.com");
+	    }
+	    GUILayout.EndHorizontal();
+	}
+	
+}

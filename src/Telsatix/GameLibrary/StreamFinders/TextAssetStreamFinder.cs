@@ -1,0 +1,49 @@
+/*
+ * Reads TextAsset resources through Resources.Load and returns their bytes as a memory stream; it
+ * is always read-only.
+ */
+using System.IO;
+using UnityEngine;
+
+namespace Telsatix.GameLibrary.StreamFinders
+{
+	public class TextAssetStreamFinder : IStreamFinder
+	{
+		public TextAssetStreamFinder (string basePath = "")
+		{
+			this.basePath = basePath;
+		}
+
+		public string basePath { get; private set; }
+
+		public bool isReadOnly
+		{
+			get { return true; }
+		}
+
+		public System.IO.Stream FindStream (string path, StreamAccess access)
+		{
+			if (access == StreamAccess.Write)
+			{
+				// This throws instead of returning null, so a CombinedStreamFinder that reaches
+				// this finder on a Write lookup passes the exception on.
+				throw new System.NotSupportedException();
+			}
+			
+			var outputPath = Path.Combine(basePath, path);
+			var assetPath = ToAssetPath(outputPath);
+			
+			TextAsset asset = Resources.Load(assetPath, typeof(TextAsset)) as TextAsset;
+			if (asset) {
+				return new MemoryStream(asset.bytes);
+			}
+			// No asset at the path gives null.
+			return null;
+		}
+		
+		string ToAssetPath (string path)
+		{
+			return Path.Combine(Path.GetDirectoryName(path), Path.GetFileName(path));
+		}
+	}
+}

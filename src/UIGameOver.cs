@@ -1,0 +1,9 @@
+using Telsatix.GameLibrary;
+
+public class UIGameOver : UIRetryMenuBase
+{
+    public void ShowUI()
+    {
+        this.gameObject.SetActive(true);
+    }
+}
