@@ -46,6 +46,7 @@ public static class Constants {
 
 	public const float timeBeforeSuckInAnimMin = 0.5f;
 	public const float timeBeforeSuckInAnimMax = 1.1f;
+	public const float jumpTime = 0.83f;
 
 	public static Color[] ballColors {
 		get { return Constants._ballColors; }

@@ -17,14 +17,17 @@ public class GameSEPlayer : AppStateGameEventReceiverBase {
 	}
 	
 	public override void UnregisterEvents(AppStateGame gameState) {
+		gameState.DropLaunch -= HandleGameStateDropLaunch;
 		gameState.DropHit -= HandleGameStateDropHit;
 		gameState.RemovedFromCircle -= HandleGameStateRemovedFromCircle;
 		gameState.CircleSnapped -= HandleGameStateCircleSnapped;
 		gameState.RemovedAllFromCircle -= HandleGameStateRemovedAllFromCircle;
+		gameState.GameStarted -= HandleGameStateGameStarted;
 		gameState.GameCompleted -= HandleGameStateGameCompleted;
 		gameState.GameOver -= HandleGameStateGameOver;
 		gameState.DisplayReady -= HandleGameStateDisplayReady;
 		gameState.DisplayGo -= HandleGameStateDisplayGo;
+		gameState.ItemAppearing -= HandleGameStateItemAppearing;
 	}
 	
 	void HandleGameStateDropHit(object sender, DropHitEventArgs e) {

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Text;
 
 using UnityEngine;
+using Debug = UnityEngine.Debug;
 
 namespace Telsatix.GameLibrary
 {

@@ -1,0 +1,6 @@
+/// <summary>
+/// SingletonBehaviours で共有されるコンポーネントの印
+/// </summary>
+public interface ISingletonBehaviour
+{
+}
