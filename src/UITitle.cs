@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// タイトル画面（ボタンからアイテム選択・遊び方・シェア・占い・Google+ を開く）
+/// タイトル画面（ボタンからアイテム選択・遊び方・シェア・占いを開く）
 /// </summary>
 public class UITitle : UIController
 {
@@ -34,23 +34,5 @@ public class UITitle : UIController
 	{
 		Close();
 		m_FortuneTelling.Open();
-	}
-
-	void OnPushGooglePlus()
-	{
-		if (Native.isConnectedGooglePlus())
-		{
-			App.UI.GooglePlus.Open();
-		}
-		else
-		{
-			Native.signInGooglePlus();
-		}
-	}
-
-	// サインインの結果（プラグインから）
-	void OnSuccessSigninGooglePlus()
-	{
-		App.UI.GooglePlus.Open();
 	}
 }
