@@ -423,7 +423,7 @@ public class Circle : MonoBehaviour {
 				
 
 				for (int j = 0; j < balls.Count; j++) {
-					if (tempBall.Value.id == it.Value.id) {
+					if (tempBall.Value.id == it.Value.id && !tempBall.Value.removing) {
 						tempBall.Value.removing = true;
 						tempBall.Value.removeByItem = removeByItem;
 						tempBall.Value.chainCount = chainCount + 1;

@@ -64,8 +64,8 @@ public static class SingletonBehaviours
 		WeakReference entry;
 		if (referenceDictionary.TryGetValue(typeof(T), out entry))
 		{
-			// When the held target has been collected, a fresh search or creation is done.
-			if (entry.Target == null)
+			// When the held target has been collected or destroyed, a fresh search or creation is done.
+			if ((entry.Target as UnityEngine.Object) == null)
 			{
 				entry = new WeakReference(FindOrCreateObject<T>());
 			}
