@@ -68,6 +68,7 @@ public static class SingletonBehaviours
 			if ((entry.Target as UnityEngine.Object) == null)
 			{
 				entry = new WeakReference(FindOrCreateObject<T>());
+				referenceDictionary[typeof(T)] = entry;
 			}
 		}
 		else
