@@ -107,8 +107,11 @@ public static class Commands
 		Frames(frames);
 	}
 
-	static void Lift()
+	// The touch rests for some frames, ends, and is gone the frame after.
+	static void Release(float x, float y, int frames)
 	{
+		Touch(x, y, TouchPhase.Stationary, frames);
+		Touch(x, y, TouchPhase.Ended, 1);
 		Engine.SetTouches();
 		Frames(1);
 	}
@@ -116,9 +119,7 @@ public static class Commands
 	static void Tap(float x, float y)
 	{
 		Touch(x, y, TouchPhase.Began, 1);
-		Touch(x, y, TouchPhase.Stationary, 3);
-		Touch(x, y, TouchPhase.Ended, 1);
-		Lift();
+		Release(x, y, 3);
 	}
 
 	static void Drag(float x1, float y1, float x2, float y2, float seconds)
@@ -126,9 +127,7 @@ public static class Commands
 		Touch(x1, y1, TouchPhase.Began, 1);
 		int n = Math.Max(1, (int)Math.Round(seconds / Frame));
 		for (int i = 1; i <= n; i++) Touch(x1 + (x2 - x1) * i / n, y1 + (y2 - y1) * i / n, TouchPhase.Moved, 1);
-		Touch(x2, y2, TouchPhase.Stationary, 12);
-		Touch(x2, y2, TouchPhase.Ended, 1);
-		Lift();
+		Release(x2, y2, 12);
 	}
 
 	// What the screen shows: labels, sprites, inputs and renderers of active objects with their screen points, then OnGUI's lines.

@@ -99,11 +99,7 @@ public static class NGUITools
 		GameObject go = (GameObject)UnityEngine.Object.Instantiate(prefab);
 		if (go != null && parent != null)
 		{
-			Transform t = go.transform;
-			t.parent = parent.transform;
-			t.localPosition = Vector3.zero;
-			t.localRotation = Quaternion.identity;
-			t.localScale = Vector3.one;
+			go.transform.PlaceUnder(parent.transform);
 			go.layer = parent.layer;
 		}
 		return go;

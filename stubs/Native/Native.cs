@@ -1,7 +1,6 @@
 // Stand-in for the phone-side plugin (ads, analytics, store review, installed-app check, sharing, Google+ sign-in).
 // Each action prints one line of what the phone would do; settings come from environment variables.
 using System;
-using System.Reflection;
 using UnityEngine;
 
 public static class Native
@@ -47,20 +46,9 @@ public static class Native
 		s_GooglePlusConnected = Environment.GetEnvironmentVariable("GAME_GOOGLEPLUS_SIGNIN") != "fail";
 		Say("signInGooglePlus: " + (s_GooglePlusConnected ? "signed in" : "failed"));
 		string answer = s_GooglePlusConnected ? "OnSuccessSigninGooglePlus" : "OnFailedSigninGooglePlus";
-		foreach (GameObject go in Engine.SceneObjects())
-			if (go != null && go.activeInHierarchy && HasReceiver(go, answer))
-				go.SendMessage(answer, SendMessageOptions.DontRequireReceiver);
+		foreach (GameObject go in Engine.SceneObjects()) go.SendMessage(answer, SendMessageOptions.DontRequireReceiver);
 	}
 
 	public static void signOutGooglePlus() { s_GooglePlusConnected = false; Say("signOutGooglePlus"); }
 	public static void disconnectedGooglePlus() { s_GooglePlusConnected = false; Say("disconnectedGooglePlus"); }
-
-	static bool HasReceiver(GameObject go, string method)
-	{
-		foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
-			for (Type t = mb == null ? null : mb.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
-				if (t.GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) != null)
-					return true;
-		return false;
-	}
 }

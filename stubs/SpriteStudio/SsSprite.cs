@@ -22,10 +22,7 @@ public class SsPart
 	{
 		if (_transform != null || _sprite == null) return;
 		_transform = new GameObject(_res.Name).transform;
-		_transform.parent = _sprite.transform;
-		_transform.localPosition = Vector3.zero;
-		_transform.localRotation = Quaternion.identity;
-		_transform.localScale = Vector3.one;
+		_transform.PlaceUnder(_sprite.transform);
 	}
 }
 
@@ -45,12 +42,11 @@ public class SsSprite : MonoBehaviour
 	bool m_Playing = true;
 
 	// 0 plays for ever.
-	public int PlayCount { get { return m_PlayCount; } set { m_PlayCount = value; } }
+	public int PlayCount { set { m_PlayCount = value; } }
 
 	// Mirrors the created part transforms along x.
 	public bool hFlip
 	{
-		get { return m_HFlip; }
 		set
 		{
 			if (value == m_HFlip) return;

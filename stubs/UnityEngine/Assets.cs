@@ -40,7 +40,7 @@ namespace UnityEngine
 			if (o == null) return null;
 			if (type.IsInstanceOfType(o)) return o;
 			var go = o as GameObject;
-			if (go != null && (typeof(Component).IsAssignableFrom(type) || type.IsInterface)) return go.GetComponent(type);
+			if (go != null && typeof(Component).IsAssignableFrom(type)) return go.GetComponent(type);
 			return null;
 		}
 
@@ -59,11 +59,9 @@ namespace UnityEngine
 			Object o;
 			switch (Path.GetExtension(file).ToLowerInvariant())
 			{
-				case ".txt": case ".csv": case ".bytes": case ".json": case ".xml":
-					o = new TextAsset(File.ReadAllBytes(file)); break;
+				case ".txt": o = new TextAsset(File.ReadAllBytes(file)); break;
 				case ".png": o = Texture2D.FromPng(File.ReadAllBytes(file)); break;
-				case ".mat": o = new Material((Shader)null); break;
-				case ".wav": case ".ogg": case ".mp3": o = AudioClip.FromFile(File.ReadAllBytes(file)); break;
+				case ".wav": o = AudioClip.FromFile(File.ReadAllBytes(file)); break;
 				default: return null;
 			}
 			o.name = Path.GetFileNameWithoutExtension(file);
@@ -77,7 +75,6 @@ namespace UnityEngine
 		internal TextAsset(byte[] data) { this.data = data; }
 		public byte[] bytes { get { return (byte[])data.Clone(); } }
 		public string text { get { using (var r = new StreamReader(new MemoryStream(data), true)) return r.ReadToEnd(); } }
-		public override string ToString() { return text; }
 	}
 
 	public class Texture : Object

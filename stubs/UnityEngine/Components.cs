@@ -6,7 +6,6 @@ namespace UnityEngine
 {
 	public class Camera : Behaviour
 	{
-		public bool orthographic = true;
 		public float orthographicSize = 5f;
 
 		public static Camera main
@@ -78,7 +77,6 @@ namespace UnityEngine
 
 	public class BoxCollider : Collider
 	{
-		public Vector3 center { get; set; }
 		public Vector3 size { get; set; } = Vector3.one;
 	}
 
@@ -104,10 +102,7 @@ namespace UnityEngine
 
 	public class ParticleSystem : Component
 	{
-		bool playing = true;
-		public bool isPlaying { get { return playing; } }
-		public void Play() { playing = true; }
-		public void Stop() { playing = false; }
+		public void Stop() { }
 	}
 
 	public class AudioSource : Behaviour

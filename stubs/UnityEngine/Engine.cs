@@ -17,7 +17,7 @@ namespace UnityEngine
 		static readonly List<Timer> timers = new List<Timer>();
 		internal static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
 
-		public static string ResourcesFolder { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources");
+		public static string ResourcesFolder { get; } = Path.Combine(AppContext.BaseDirectory, "Resources");
 		public static TextWriter Out { get; set; } = Console.Out;
 		public static List<string> Errors { get; } = new List<string>();
 
@@ -99,13 +99,7 @@ namespace UnityEngine
 		public static void PressKeyUp(KeyCode key) { Input.nextKeys.Add(key); }
 		public static void ApplicationPause(bool paused)
 		{
-			foreach (var b in Behaviours())
-			{
-				if (b.destroyed || !b.gameObject.Live) continue;
-				var m = FindMethod(b.GetType(), "OnApplicationPause", true, paused);
-				object r;
-				if (m != null) Call(b, m, m.GetParameters().Length == 1 ? new object[] { paused } : null, out r);
-			}
+			foreach (var g in objects.ToArray()) Send(g, "OnApplicationPause", true, paused, SendMessageOptions.DontRequireReceiver);
 		}
 		public static GameObject[] SceneObjects() { return objects.FindAll(g => !g.IsAsset).ToArray(); }
 
@@ -229,7 +223,7 @@ namespace UnityEngine
 
 		// ---- coroutines and timers ----
 
-		internal static Coroutine StartCo(MonoBehaviour mb, IEnumerator routine, string name, Coroutine parent = null)
+		internal static Coroutine StartCo(MonoBehaviour mb, IEnumerator routine, string name)
 		{
 			if (routine == null) return null;
 			if (!mb.gameObject.Live)
@@ -237,7 +231,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + mb.name + "' is inactive!");
 				return null;
 			}
-			var c = new Coroutine { owner = mb, routine = routine, name = name, nested = parent != null };
+			var c = new Coroutine { owner = mb, routine = routine, name = name };
 			coroutines.Add(c);
 			c.Resume();
 			return c;
@@ -312,7 +306,7 @@ namespace UnityEngine
 
 		// ---- instantiate ----
 
-		internal static Object Clone(Object original, Vector3? position, Quaternion rotation)
+		internal static Object Clone(Object original)
 		{
 			if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
 			var comp = original as Component;
@@ -340,8 +334,8 @@ namespace UnityEngine
 				}
 			}
 			var root = (GameObject)map[src];
-			root.transform.lp = position ?? src.transform.position;
-			root.transform.lr = position.HasValue ? rotation : src.transform.rotation;
+			root.transform.lp = src.transform.position;
+			root.transform.lr = src.transform.rotation;
 			foreach (var p in pairs)
 			{
 				foreach (var f in Fields(p.Key.GetType(), true)) f.SetValue(p.Value, Remap(f.GetValue(p.Key), map, 0));

@@ -37,15 +37,13 @@ namespace UnityEngine
 		}
 	}
 
-	public class YieldInstruction { }
-
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal MonoBehaviour owner;
 		internal IEnumerator routine;
@@ -53,14 +51,12 @@ namespace UnityEngine
 		internal object wait;
 		internal double until;
 		internal int frame;
-		internal bool done, nested;
+		internal bool done;
 
 		internal bool Ready
 		{
 			get
 			{
-				var co = wait as Coroutine;
-				if (co != null) return co.done && !co.nested;
 				var www = wait as WWW;
 				if (www != null) { www.WaitDone(); return true; }
 				if (wait is WaitForSeconds) return Time.timeD >= until;
@@ -70,44 +66,21 @@ namespace UnityEngine
 
 		internal void Resume()
 		{
-			while (!done)
-			{
-				bool more;
-				try { more = routine.MoveNext(); }
-				catch (Exception e) { Debug.LogException(e); more = false; }
-				if (done) return;
-				if (!more) { Finish(); return; }
-				wait = routine.Current;
-				var inner = wait as IEnumerator;
-				if (inner != null)
-				{
-					var child = Engine.StartCo(owner, inner, null, this);
-					wait = child;
-					if (child == null || child.done) continue;
-					return;
-				}
-				var co = wait as Coroutine;
-				if (co != null) { if (co.done) continue; return; }
-				var w = wait as WaitForSeconds;
-				if (w != null) until = Time.timeD + w.seconds;
-				else frame = Time.frameCount + 1;
-				return;
-			}
-		}
-
-		void Finish()
-		{
-			Stop();
-			foreach (var c in Engine.coroutines.ToArray())
-				if (c.wait == this && !c.done && c.owner.gameObject.Live) c.Resume();
+			bool more;
+			try { more = routine.MoveNext(); }
+			catch (Exception e) { Debug.LogException(e); more = false; }
+			if (done) return;
+			if (!more) { Stop(); return; }
+			wait = routine.Current;
+			var w = wait as WaitForSeconds;
+			if (w != null) until = Time.timeD + w.seconds;
+			else frame = Time.frameCount + 1;
 		}
 
 		internal void Stop()
 		{
 			done = true;
 			Engine.coroutines.Remove(this);
-			var child = wait as Coroutine;
-			if (child != null && child.nested) child.Stop();
 		}
 	}
 }

@@ -14,7 +14,7 @@ namespace UnityEngine
 		static readonly Stopwatch clock = Stopwatch.StartNew();
 		public static float deltaTime { get; private set; }
 		public static float time { get { return (float)timeD; } }
-		public static float fixedDeltaTime { get; set; } = 0.02f;
+		public static float fixedDeltaTime { get; } = 0.02f;
 		public static float realtimeSinceStartup { get { return (float)clock.Elapsed.TotalSeconds; } }
 		public static int frameCount { get; private set; }
 		internal static void Advance(float dt) { deltaTime = dt; timeD += dt; frameCount++; }
@@ -27,10 +27,10 @@ namespace UnityEngine
 		public static int height { get; internal set; } = 800;
 	}
 
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
-	public enum SystemLanguage { English = 10, Japanese = 22 }
-	public enum KeyCode { None = 0, Escape = 27 }
-	public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
+	public enum RuntimePlatform { OSXEditor = 0, Android = 11 }
+	public enum SystemLanguage { English = 10 }
+	public enum KeyCode { Escape = 27 }
+	public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3 }
 
 	public struct Touch
 	{
@@ -83,8 +83,7 @@ namespace UnityEngine
 	public static class Random
 	{
 		static System.Random rng = new System.Random();
-		static int seedValue;
-		public static int seed { get { return seedValue; } set { seedValue = value; rng = new System.Random(value); } }
+		public static int seed { set { rng = new System.Random(value); } }
 		public static float value { get { return rng.Next(0x1000001) / 16777216f; } }
 		public static int Range(int min, int max) { return max > min ? rng.Next(min, max) : min; }
 		public static float Range(float min, float max) { return min + (max - min) * value; }
@@ -112,7 +111,7 @@ namespace UnityEngine
 	{
 		static readonly Dictionary<string, object> prefs = new Dictionary<string, object>();
 		static string path;
-		public static string FilePath { get { return path; } set { path = value; Load(); } }
+		public static string FilePath { set { path = value; Load(); } }
 
 		public static int GetInt(string key, int defaultValue = 0) { object v; return prefs.TryGetValue(key, out v) && v is int ? (int)v : defaultValue; }
 		public static float GetFloat(string key, float defaultValue = 0) { object v; return prefs.TryGetValue(key, out v) && v is float ? (float)v : defaultValue; }
@@ -122,7 +121,6 @@ namespace UnityEngine
 		public static void SetString(string key, string value) { prefs[key] = value ?? ""; }
 		public static bool HasKey(string key) { return prefs.ContainsKey(key); }
 		public static void DeleteKey(string key) { prefs.Remove(key); }
-		public static void DeleteAll() { prefs.Clear(); }
 
 		// A line per key: kind (i, f, s), tab, escaped key, tab, escaped value.
 		public static void Save()
@@ -168,11 +166,6 @@ namespace UnityEngine
 		}
 	}
 
-	public class GUIStyle
-	{
-		public int fontSize { get; set; }
-	}
-
 	public static class GUILayout
 	{
 		static List<string> drawing = new List<string>();
@@ -182,7 +175,6 @@ namespace UnityEngine
 		public static void Click(string text) { clicks.Add(text); }
 
 		public static void Label(string text) { drawing.Add("label: " + text); }
-		public static void Label(string text, GUIStyle style) { Label(text); }
 		public static bool Button(string text)
 		{
 			drawing.Add("button: " + text);
@@ -203,7 +195,7 @@ namespace UnityEngine
 	public static class Gizmos
 	{
 		// Editor only: a phone build draws no gizmos.
-		public static Color color { get; set; }
+		public static Color color { set { } }
 		public static void DrawWireCube(Vector3 center, Vector3 size) { }
 	}
 }

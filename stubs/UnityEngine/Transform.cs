@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine: Transform (hierarchy, local and world position/rotation/scale).
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -15,7 +14,7 @@ namespace UnityEngine
 		public Vector3 localPosition { get { return lp; } set { lp = value; } }
 		public Quaternion localRotation { get { return lr; } set { lr = value; } }
 		public Vector3 localScale { get { return ls; } set { ls = value; } }
-		public Vector3 localEulerAngles { get { return lr.eulerAngles; } set { lr = Quaternion.Euler(value); } }
+		public Vector3 localEulerAngles { get { return lr.eulerAngles; } }
 
 		public Vector3 position
 		{
@@ -27,7 +26,6 @@ namespace UnityEngine
 			get { return par == null ? lr : par.rotation * lr; }
 			set { lr = par == null ? value : Quaternion.Inverse(par.rotation) * value; }
 		}
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 lossyScale { get { return par == null ? ls : Vector3.Scale(par.lossyScale, ls); } }
 
 		public Vector3 TransformPoint(Vector3 p)
@@ -65,9 +63,9 @@ namespace UnityEngine
 			par = p;
 			if (p != null) p.kids.Add(this);
 		}
-		public Transform root { get { var t = this; while (t.par != null) t = t.par; return t; } }
+		// A child of p at p's origin, unrotated and unscaled, as NGUI and SpriteStudio place a new child.
+		internal void PlaceUnder(Transform p) { parent = p; lp = Vector3.zero; lr = Quaternion.identity; ls = Vector3.one; }
 		public int childCount { get { return kids.Count; } }
-		public Transform GetChild(int index) { return kids[index]; }
 		public IEnumerator GetEnumerator() { return kids.ToArray().GetEnumerator(); }
 
 		public Transform Find(string name)

@@ -20,15 +20,13 @@ namespace UnityEngine
 		readonly Task task;
 		string body = "", failure;
 
-		public WWW(string url) : this(url, null) { }
 		public WWW(string url, WWWForm form)
 		{
-			this.url = url;
 			task = Task.Run(async () =>
 			{
 				try
 				{
-					var resp = form == null ? await client.GetAsync(url) : await client.PostAsync(url, new FormUrlEncodedContent(form.fields));
+					var resp = await client.PostAsync(url, new FormUrlEncodedContent(form.fields));
 					body = await resp.Content.ReadAsStringAsync();
 					if (!resp.IsSuccessStatusCode) failure = (int)resp.StatusCode + " " + resp.ReasonPhrase;
 				}
@@ -36,7 +34,6 @@ namespace UnityEngine
 			});
 		}
 
-		public string url { get; private set; }
 		public bool isDone { get { return task.IsCompleted; } }
 		public string text { get { return isDone ? body : ""; } }
 		public string error { get { return isDone ? failure : null; } }
