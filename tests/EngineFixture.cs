@@ -1,5 +1,4 @@
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -17,30 +16,14 @@ public abstract class EngineFixture
 		Engine.Out = Out;
 	}
 
-	// Frames of 1/60 s.
-	public static void Frames(int n)
-	{
-		for (int i = 0; i < n; i++) Engine.Step(1f / 60);
-	}
+	// Frames of 1/60 s, as the host runs them.
+	public static void Frames(int n) { Commands.Frames(n); }
 
-	// Adds a component and sets fields as the scene would (name, value pairs; private serialized ones too).
-	// On an inactive object nothing wakes until it is activated.
-	public static T Add<T>(GameObject go, params object[] fields) where T : Component
-	{
-		T c = go.AddComponent<T>();
-		for (int i = 0; i < fields.Length; i += 2) Set(c, (string)fields[i], fields[i + 1]);
-		return c;
-	}
+	// Adds a component and sets fields as the scene would (name, value pairs; private serialized ones too), through the host's
+	// scene builder. On an inactive object nothing wakes until it is activated.
+	public static T Add<T>(GameObject go, params object[] fields) where T : Component { return SceneBuilder.Add<T>(go, fields); }
 
-	public static void Set(object target, string field, object value)
-	{
-		for (var t = target.GetType(); t != null; t = t.BaseType)
-		{
-			var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (f != null) { f.SetValue(target, value); return; }
-		}
-		throw new System.MissingFieldException(target.GetType().Name, field);
-	}
+	public static void Set(object target, string field, object value) { SceneBuilder.Set(target, field, value); }
 
 	public static GameObject Inactive(string name)
 	{
