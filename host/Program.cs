@@ -44,7 +44,8 @@ public static class Commands
 			{
 				case "wait": Frames((int)Math.Round(Num(a[0]) / Frame)); break;
 				case "tap": Tap(Num(a[0]), Num(a[1])); break;
-				case "drag": Drag(Num(a[0]), Num(a[1]), Num(a[2]), Num(a[3]), a.Length > 4 ? Num(a[4]) : 0.5f); break;
+				case "drag": Drag(Num(a[0]), Num(a[1]), Num(a[2]), Num(a[3]), a.Length > 4 ? Num(a[4]) : 0.5f, 12); break;
+				case "flick": Drag(Num(a[0]), Num(a[1]), Num(a[2]), Num(a[3]), a.Length > 4 ? Num(a[4]) : 0.1f, 0); break;
 				case "click": UICamera.Click(Find(rest)); Frames(1); break;
 				case "input":
 					// The path is the shortest leading part that names an active UIInput (paths have spaces); the rest is the text.
@@ -122,12 +123,13 @@ public static class Commands
 		Release(x, y, 3);
 	}
 
-	static void Drag(float x1, float y1, float x2, float y2, float seconds)
+	// A drag rests before it lifts; a flick (rest 0) lifts the frame after its last move.
+	static void Drag(float x1, float y1, float x2, float y2, float seconds, int rest)
 	{
 		Touch(x1, y1, TouchPhase.Began, 1);
 		int n = Math.Max(1, (int)Math.Round(seconds / Frame));
 		for (int i = 1; i <= n; i++) Touch(x1 + (x2 - x1) * i / n, y1 + (y2 - y1) * i / n, TouchPhase.Moved, 1);
-		Release(x2, y2, 12);
+		Release(x2, y2, rest);
 	}
 
 	// What the screen shows: labels, sprites, inputs and renderers of active objects with their screen points, then OnGUI's lines.

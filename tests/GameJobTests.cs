@@ -103,10 +103,22 @@ public class GameJobTests : GameDriver
 		float before = ScreenAngle(left);
 		int count = Ring.balls.Count;
 		Said();
-		Run("drag 100 320 240 480", "wait 2");
+		Run("drag 100 320 240 480");
+		float lifted = ScreenAngle(left);
+		Run("wait 2");
 		float turned = ((ScreenAngle(left) - before) % 360 + 540) % 360 - 180;
 		// The finger went a quarter turn clockwise (from the left to the top); the ring follows it half as fast again.
 		Assert.InRange(turned, -150f, -120f);
+		// A finger that rested before it lifted leaves the ring still; a flick leaves it turning on, slowing, until it stops.
+		Assert.Equal(lifted, ScreenAngle(left), 3);
+		Run("flick 240 480 380 320");
+		lifted = ScreenAngle(left);
+		Run("wait 0.5");
+		Assert.NotEqual(lifted, ScreenAngle(left), 1);
+		Run("wait 2");
+		float stopped = ScreenAngle(left);
+		Run("wait 1");
+		Assert.Equal(stopped, ScreenAngle(left), 3);
 		Assert.Equal(count, Ring.balls.Count);
 		Assert.Equal(0, Count(Said(), "♪ LAUNCH"));
 		Assert.Empty(Engine.Errors);
