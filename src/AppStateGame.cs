@@ -404,7 +404,7 @@ public class AppStateGame : State<ApplicationManager>
 
             if (Mathf.Abs(rotateInertia) < 3f)  rotateInertia = 0;
 
-          if(downTime + 0.25f >= Time.time && dist <= Screen.height/16 && rotateInertia <= 0.1f)
+          if(downTime + 0.25f >= Time.time && dist <= Screen.height/16 && Mathf.Abs(rotateInertia) <= 0.1f)
           {
               rotateInertia = 0;
               HardDrop();
@@ -809,6 +809,11 @@ public class AppStateGame : State<ApplicationManager>
 	{
         StopCoroutine("BallAddingWatcher");
         StopCoroutine("ItemBallWatcher");
+        // The ring waiting to be generated stops too; the flags that the stopped coroutines would clear go back.
+        StopAllCoroutines();
+        adding = false;
+        waitForGenerating = false;
+        timerPaused = false;
         
         Ball[] spheres = (Ball[])FindObjectsOfType(typeof(Ball));
         foreach(Ball sphere in spheres) 

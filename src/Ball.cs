@@ -96,12 +96,14 @@ public class Ball : MonoBehaviour
     {
         this.id = id;
         color = Constants.ballColors[id];
+        defaultMaterial = new Material(child.renderer.material);
     }
 
     public void Init(int id, Color color)
     {
         this.id = id;
         this.color = color;
+        defaultMaterial = new Material(child.renderer.material);
     }
 
     public void Init(int id, Material material)

@@ -22,7 +22,7 @@ public class CameraSizeFixer : MonoBehaviour {
     void Awake()
     {
         // 16:9のアスペクトかつbaseScreen基準で計算
-        double calc = baseCameraSize / (baseScreenWidth / baseScreenHeight);
+        double calc = baseCameraSize * (baseScreenWidth / baseScreenHeight);
 
         // アスペクトが推奨通りではない時に、補正
         double calc2 = calc / ((double)Screen.width / (double)Screen.height);

@@ -548,7 +548,7 @@ public class Circle : MonoBehaviour {
 
 		if (positions.Length % 2 == 0) {
 			int x = (positions.Length - 1) / 2;
-			int y = ((positions.Length - 1) / 2) - 1;
+			int y = ((positions.Length - 1) / 2) + 1;
 
 			if (positions.Length <= 2) {
 				x = 0;

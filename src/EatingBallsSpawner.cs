@@ -41,12 +41,13 @@ public class EatingBallsSpawner : MonoBehaviour
             // fix material/color
             Material mat = e.RemovedBalls[i].RendererMaterial;
             Renderer r = eatingBall.GetComponentInChildren<Renderer>();
-            r.material = new Material(mat);
+            Material eatingBallMaterial = new Material(mat);
+            r.material = eatingBallMaterial;
 
             eatingBall.BeginMove(Macarou.ThroatCenterPointWorld, 0, (sqrMag) => { return Constants.beingSuckedInDivisor; });
             eatingBall.BeginResize(Vector3.zero, 0, (sqrMag) => { return (sqrMag / 250f) > 1f ? 1f : Constants.beingSuckedInSizeDivisor; });
 
-            eatingBall.FinishedAnimation += (_sender, _e) => { Telsatix.GameLibrary.UnityUtility.DestroyGameObject(eatingBall); };
+            eatingBall.FinishedAnimation += (_sender, _e) => { Destroy(eatingBallMaterial); Telsatix.GameLibrary.UnityUtility.DestroyGameObject(eatingBall); };
         }
     }
 }

@@ -141,9 +141,10 @@ public class MacarouController : MonoBehaviour
 				bool wait = true;
 				Action doSuckIn = () =>
 				{
-					suckInObjects.AddRange(GetAllRegisteredFallingObjects());
+					FallingObject[] newSuckInObjects = GetAllRegisteredFallingObjects();
+					suckInObjects.AddRange(newSuckInObjects);
 					// Actually remove it...
-					foreach (var fallingObject in suckInObjects)
+					foreach (var fallingObject in newSuckInObjects)
 					{
 						FallingObject sucked = fallingObject;
 						fallingObject.FinishedAnimation += (sender, e) => suckInObjects.Remove(sucked);

@@ -105,10 +105,10 @@ public class MacarouHost : SpriteStudioCharacterBase {
 		PlayAnim(GetRandomAnimation(fullPrefabs), macarouTexture, sprite => {
 			PlayAnim(GetRandomAnimation(fullPrefabs), macarouTexture, _sprite => {
 				PlayAnim(GetRandomAnimation(fullPrefabs), macarouTexture, __sprite => {
-					if(onFinished != null) {
-						gameObject.transform.localScale = origScale;
-						gameObject.transform.position = origPosition;
+					gameObject.transform.localScale = origScale;
+					gameObject.transform.position = origPosition;
 					
+					if(onFinished != null) {
 						onFinished();
 					}
 				});

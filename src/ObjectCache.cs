@@ -188,5 +188,6 @@ public class ObjectCache : MonoBehaviour {
 			Destroy(objectCache[i]);
 			objectCache[i] = null;
 		}
+		stackPosition = -1;
 	}
 }

@@ -20,7 +20,7 @@ public static class Property {
 		"http://stg.api.example/";
 	// PRODUCTION URL
 	public static string PRODUCTION_API_URL =
-		"http://api.example/";
+		"https://api.example/";
 
 	// SAVEVerstion
 	public static string SAVE_VERSION = "10011";

@@ -1,6 +1,6 @@
 /*
- * Picks a uniformly random point inside a box collider's scaled extents, then rotates and offsets
- * it by the collider's transform.
+ * Picks a uniformly random point inside a box collider's scaled extents around its center, then
+ * rotates and offsets it by the collider's transform.
  */
 using UnityEngine;
 
@@ -18,7 +18,7 @@ public static class  RandomPointWithinCollider {
 		var y = Random.Range(-scaledCenter.y,scaledCenter.y);
 		var z = Random.Range(-scaledCenter.z,scaledCenter.z);
 
-		var randPos = new Vector3(x, y, z);
+		var randPos = new Vector3(x, y, z) + Vector3.Scale(col.center, scale);
 
 		var colliderRotation = col.transform.rotation;
 		var rot = colliderRotation * randPos;

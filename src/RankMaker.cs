@@ -41,7 +41,7 @@ public class RankMaker {
 		rankList = new List<Hashtable>();
 		
 		TextAsset csv = (TextAsset)Resources.Load( rankCSVFilePath ,typeof(TextAsset) );
-		string[] lines = csv.text.Split('\n');
+		string[] lines = csv.text.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
 		foreach(var line in lines){
 			var data = line.Split(',');
 			string messageId = data[0];

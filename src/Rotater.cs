@@ -6,7 +6,7 @@ public class Rotater : MonoBehaviour {
 	Vector3 rotateEuler;
 	
 	void Update () {
-		var eulerAngles = transform.localRotation.eulerAngles + rotateEuler * Time.deltaTime;
-		transform.localRotation = Quaternion.Euler(eulerAngles);
+		var eulerAngles = rotateEuler * Time.deltaTime;
+		transform.localRotation = transform.localRotation * Quaternion.Euler(eulerAngles);
 	}
 }

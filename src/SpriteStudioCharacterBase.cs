@@ -216,6 +216,10 @@ public class SpriteStudioCharacterBase : MonoBehaviour {
 		{
 			Telsatix.GameLibrary.UnityUtility.DestroyGameObject(currentSprite);
 		}
+		if(materials != null)
+		{
+			Destroy(materials[0]);
+		}
 	}
 	
 	

@@ -14,7 +14,7 @@ public class TimeBoard : MonoBehaviour {
 			time = 999.9f;
 		}
 		
-		var splits = time.ToString("##0.0").Split('.');
+		var splits = time.ToString("##0.0", System.Globalization.CultureInfo.InvariantCulture).Split('.');
 		
 		string intText = splits[0];
 		string minText = splits[1];

@@ -87,10 +87,10 @@ public class UIGame : UIController
         while (textFinished == false || circleFinished == false)
         { yield return null; }
 
+        NGUITools.SetActive(this.tutorialTextOut.gameObject, false);
+        NGUITools.SetActive(this.circleTweenOut.gameObject, false);
         if (onFinished != null)
         {
-            NGUITools.SetActive(this.tutorialTextOut.gameObject, false);
-            NGUITools.SetActive(this.circleTweenOut.gameObject, false);
             onFinished();
         }
     }

@@ -85,6 +85,15 @@ public class ComponentTests : EngineFixture
 		Assert.False(a.activeSelf);
 		Assert.False(c);
 		Assert.Same(b, cache.GetObject());     // last in, first out
+
+		cache.ReturnObject(b);
+		cache.FreeMemory();                    // empty again: the next one is made anew, and pushes fit
+		Frames(1);
+		Assert.False(b);
+		var d = cache.GetObject();
+		Assert.True(d && d.activeSelf);
+		cache.ReturnObject(d);
+		Assert.True(d);
 	}
 
 	[Fact]
@@ -198,9 +207,10 @@ public class ComponentTests : EngineFixture
 			Engine.SetScreen(width, 800);
 			var go = Inactive("Main Camera");
 			var cam = go.AddComponent<Camera>();
-			Add<CameraSizeFixer>(go, "baseScreenWidth", 480.0, "baseScreenHeight", 800.0, "baseCameraSize", 6.0);
+			Add<CameraSizeFixer>(go, "baseScreenWidth", 480.0, "baseScreenHeight", 800.0, "baseCameraSize", 10.0);
 			go.SetActive(true);
-			Assert.Equal(10f, cam.orthographicSize * width / 800f, 3);   // half width 6 * 800 / 480
+			Assert.Equal(6f, cam.orthographicSize * width / 800f, 3);    // half width 10 * 480 / 800
+			if (width == 480) Assert.Equal(10f, cam.orthographicSize, 3);   // the base screen gets the base size
 		}
 	}
 
@@ -208,8 +218,11 @@ public class ComponentTests : EngineFixture
 	public void Rotater_TurnsAtItsSpeedPerSecond()
 	{
 		var r = Add<Rotater>(new GameObject("Halo"), "rotateEuler", new Vector3(0, 0, 90));
+		var x = Add<Rotater>(new GameObject("Wheel"), "rotateEuler", new Vector3(90, 0, 0));
 		Frames(60);
 		Near(new Vector3(0, 0, 90), r.transform.localEulerAngles, 0.05f);
+		Frames(60);
+		Near(-Vector3.up, x.transform.localRotation * Vector3.up, 0.01f);   // past 90 degrees on x, on round
 	}
 
 	[Fact]

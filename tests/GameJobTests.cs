@@ -90,8 +90,13 @@ public class GameJobTests : GameDriver
 		Assert.Equal(5, loaded.Length);
 		Assert.All(loaded, b => Assert.Contains(b.id, ring));
 		Assert.Same(loaded[0], NextBall);
-		Run("wait 1");
+		// On a phone whose language writes a decimal comma too.
+		var culture = System.Globalization.CultureInfo.CurrentCulture;
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+		try { Run("wait 1"); }
+		finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
 		Assert.Equal("1", Text("Time Board/Label Int"));
+		Assert.Equal("0", Text("Time Board/Label Min"));
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -283,18 +288,26 @@ public class GameJobTests : GameDriver
 	{
 		StartGame();
 		var oldRing = Ring;
-		Run("tap 240 150", "wait 2", "click Game/Button Pause", "click Pause Menu/Button Retry", "wait 1.1");
+		// First while a cleared ring waits for the next one, then while the dropped ball is still going in.
+		ClearRing();
+		Run("click Game/Button Pause", "click Pause Menu/Button Retry", "wait 1.1");
 		Assert.True(oldRing == null);
 		Assert.False(Shown("Pause Menu"));
 		Assert.False(Started);
+		WaitFor(() => Started);
+		Run("tap 240 150", "click Game/Button Pause", "click Pause Menu/Button Retry", "wait 1.1");
 		WaitFor(() => Started);
 		Assert.Equal(20, Ring.balls.Count);
 		Assert.Equal(0, Score);
 		Assert.InRange(Elapsed, 0f, 0.1f);
 		Assert.Single(Object.FindObjectsOfType(typeof(Circle)));
+		Run("wait 1");
+		Assert.True(Elapsed > 0.9f);
 		Said();
+		Run("tap 240 150");
+		Assert.Equal(1, Count(Said(), "♪ LAUNCH"));
 		ClearGame();
-		Assert.Contains("Native: TrackPageView: /retryCount/1", Said());
+		Assert.Contains("Native: TrackPageView: /retryCount/2", Said());
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -340,6 +353,8 @@ public class GameJobTests : GameDriver
 	[Fact]
 	public void Ranking_DialogOnceOnLeavingTheFirstResultAndOKSavesTheNameAndSendsTheBestTime()
 	{
+		Property.init();
+		Assert.StartsWith("https://", Property.ApiUrl);   // the release build's server is reached over TLS
 		using (var server = new RankingServer())
 		{
 			Property.ApiUrl = server.Url;

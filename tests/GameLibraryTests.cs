@@ -54,10 +54,11 @@ public class GameLibraryTests : EngineFixture
 		log.LogInfo("a");
 		log.LogWarning("b");
 		log.LogException(new Exception("x"), "c");
+		// Each line is in the stream at once, before any close.
+		Assert.Equal("a\nb\nc\n", Encoding.UTF8.GetString(bytes.ToArray()).Replace("\r", ""));
 		stream.Close();
 		Assert.Equal("<a>\nWarning: <b>\nError: <c>\n", Out.ToString().Replace("\r", ""));
 		Assert.Equal(new[] { "<c>" }, Engine.Errors);
-		Assert.Equal("a\nb\nc\n", Encoding.UTF8.GetString(bytes.ToArray()).Replace("\r", ""));
 	}
 
 	[Fact]
@@ -122,7 +123,7 @@ public class GameLibraryTests : EngineFixture
 	}
 
 	[Fact]
-	public void StreamFinders_FindFilesAndTextAssetsInOrderAndRefuseWrites()
+	public void StreamFinders_FindFilesAndTextAssetsInOrderAndWriteOnlyToWritableFiles()
 	{
 		string dir = Path.Combine(Path.GetTempPath(), "finders-" + Guid.NewGuid().ToString("N"));
 		try
@@ -139,9 +140,16 @@ public class GameLibraryTests : EngineFixture
 			chain.AddFinder(new TextAssetStreamFinder("Message"));
 			chain.AddFinder(new FileStreamFinder(dir, true));
 			using (var r = new StreamReader(chain.FindInputStream("rank"))) Assert.StartsWith("RANK_0,", r.ReadToEnd());
+			using (var r = new StreamReader(chain.FindInputStream("rank.txt"))) Assert.StartsWith("RANK_0,", r.ReadToEnd());
 			using (var r = new StreamReader(chain.FindInputStream("save/a.txt"))) Assert.Equal("file", r.ReadToEnd());
 			Assert.Null(chain.FindInputStream("nothing"));
-			Assert.Throws<NotSupportedException>(() => chain.FindOutputStream("save/a.txt"));
+			Assert.Null(chain.FindOutputStream("save/a.txt"));
+
+			var writable = new CombinedStreamFinder(false);
+			writable.AddFinder(new TextAssetStreamFinder("Message"));
+			writable.AddFinder(files);
+			using (var w = new StreamWriter(writable.FindOutputStream("save/b.txt"))) w.Write("past the assets");
+			Assert.Equal("past the assets", File.ReadAllText(Path.Combine(dir, "save/b.txt")));
 		}
 		finally { if (Directory.Exists(dir)) Directory.Delete(dir, true); }
 	}

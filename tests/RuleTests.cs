@@ -119,6 +119,23 @@ public class RuleTests : EngineFixture
 		Assert.Equal("Ball_Item", item.RendererMaterial.name);
 	}
 
+	[Fact]
+	public void Ball_BlinkingOffGivesBackTheColourItWasLastMadeWith()
+	{
+		BallPrefab();
+		var ball = Utility.GenerateBall(0);
+		var look = ball.GetComponentInChildren<Renderer>();
+		ball.Init(1);
+		ball.removeBlink = true;
+		Frames(10);
+		ball.removeBlink = false;
+		Assert.Equal(Constants.ballColors[1], look.sharedMaterial.color);
+		ball.Init(2, Color.white);
+		ball.removeBlink = true;
+		ball.removeBlink = false;
+		Assert.Equal(Color.white, look.sharedMaterial.color);
+	}
+
 	[Theory]
 	[InlineData(60f, "RANK_0")]       // a bound belongs to the faster rank
 	[InlineData(60.5f, "RANK_1")]
@@ -126,6 +143,10 @@ public class RuleTests : EngineFixture
 	[InlineData(-5f, null)]
 	public void RankMaker_GivesTheRankOfTheHighestBoundBelowTheTime(float seconds, string rank)
 	{
+		// The table as a text file that ends in a newline, read afresh.
+		byte[] table = System.Text.Encoding.UTF8.GetBytes(System.IO.File.ReadAllText(System.IO.Path.Combine(Engine.ResourcesFolder, "Message", "rank.txt")).TrimEnd() + "\n");
+		Engine.RegisterAsset("Message/rank", (TextAsset)Activator.CreateInstance(typeof(TextAsset), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null, new object[] { table }, null));
+		typeof(RankMaker).GetField("rankList", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
 		new GameObject("UIManager").AddComponent<UIManager>();
 		string expected = rank == null ? "" : App.UI.GetGameMessage((Message.Game_msg)Enum.Parse(typeof(Message.Game_msg), rank));
 		Assert.True(rank == null || expected != "");

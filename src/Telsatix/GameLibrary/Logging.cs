@@ -53,6 +53,7 @@ namespace Telsatix.GameLibrary
         protected override void Emit(LogRecord record)
         {
             _writer.WriteLine(Format(record));
+            _writer.Flush();
         }
 
         protected virtual void Dispose(bool disposing)

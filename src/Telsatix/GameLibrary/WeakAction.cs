@@ -23,10 +23,10 @@ namespace Telsatix.GameLibrary
 			{
 				return false;
 			}
-			// Equality ignores the subscriber and needs both targets alive, so an entry for a
-			// static method, whose target is null, never equals another.
+			// Equality ignores the subscriber and needs both targets alive, but for a static
+			// method, whose target is null.
 			return method == entry.method &&
-				target.IsAlive && entry.target.IsAlive &&
+				(method.IsStatic || target.IsAlive && entry.target.IsAlive) &&
 				target.Target == entry.target.Target;
 		}
 

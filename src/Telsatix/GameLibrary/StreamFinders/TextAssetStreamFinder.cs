@@ -25,9 +25,9 @@ namespace Telsatix.GameLibrary.StreamFinders
 		{
 			if (access == StreamAccess.Write)
 			{
-				// This throws instead of returning null, so a CombinedStreamFinder that reaches
-				// this finder on a Write lookup passes the exception on.
-				throw new System.NotSupportedException();
+				// Read-only: a Write lookup gives null, so a CombinedStreamFinder goes on to its
+				// next finder.
+				return null;
 			}
 			
 			var outputPath = Path.Combine(basePath, path);
@@ -43,7 +43,7 @@ namespace Telsatix.GameLibrary.StreamFinders
 		
 		string ToAssetPath (string path)
 		{
-			return Path.Combine(Path.GetDirectoryName(path), Path.GetFileName(path));
+			return Path.Combine(Path.GetDirectoryName(path), Path.GetFileNameWithoutExtension(path));
 		}
 	}
 }
