@@ -240,14 +240,14 @@ public class AppStateGame : State<ApplicationManager>
 
         if (!finished)
         {
-            if (circle.balls.Count >= 35 && !adding && !circle.isAnimationPlaying && (Property.release || !Property.debugFlag))
+            if (circle.balls.Count >= Constants.gameoverCircleSize && !adding && !circle.isAnimationPlaying && (Property.release || !Property.debugFlag))
             {
                 gameover = true;
                 finished = true;
                     
                 FinishGame();
             }
-            else if (circle.balls.Count >= 32)
+            else if (circle.balls.Count >= Constants.warningCircleSize)
             {
                 circle.warning = true;
             }
@@ -280,11 +280,10 @@ public class AppStateGame : State<ApplicationManager>
 	{
 		#if UNITY_EDITOR
 		
-		float CERCLE_BALLS_MAX = 35;
         	GUIStyle style = new GUIStyle ();
         style.fontSize = 20;
 		
-        GUILayout.Label(String.Format ("Circle:{0, 3:0} / {1, 3:0} ", circle.balls.Count, CERCLE_BALLS_MAX), style);
+        GUILayout.Label(String.Format ("Circle:{0, 3:0} / {1, 3:0} ", circle.balls.Count, Constants.gameoverCircleSize), style);
 		
 		#endif
 	}
@@ -316,8 +315,8 @@ public class AppStateGame : State<ApplicationManager>
         float diff = Utility.CalculateDiffDegree(previousAngle, currentAngle);
 
         float rate = (360f / circle.balls.Count) / 25 + 0.5f;
-        if (rate < 1.5f) rate = 1.5f;
-        if (rate > 10f) rate = 10f;
+        if (rate < Constants.circleMinRatio) rate = Constants.circleMinRatio;
+        if (rate > Constants.circleMaxRatio) rate = Constants.circleMaxRatio;
 
         return diff * rate;
     }
@@ -544,7 +543,7 @@ public class AppStateGame : State<ApplicationManager>
 		while (i < n)
         {
 			float randVal = UnityEngine.Random.Range(0f, 100f);
-			int size = randVal > 25 ? 1 : 2;
+			int size = randVal > Constants.generateDoubleBallsPercentage ? 1 : 2;
             // 加算したのち3つ以上同じボールがくっつくなら
 			
             int random = -1;
@@ -655,7 +654,7 @@ public class AppStateGame : State<ApplicationManager>
 		int chainCount,
 		bool removeByItem )
     {
-        float chainPointScale = 1 + 2 * (chainCount-1);
+        float chainPointScale = 1 + Constants.chainBonusRate * (chainCount-1);
         
     	score += (int)(n * chainPointScale);
 
@@ -671,7 +670,7 @@ public class AppStateGame : State<ApplicationManager>
             removeStarPrefabPositions.Add(overlayCamera.ScreenToWorldPoint(pos));
         }
 
-    	if(!removeByItem && chainCount == 3)
+    	if(!removeByItem && chainCount == Constants.itemChainCount)
         {
             shooter.AddItemBall(center);
 			
@@ -924,7 +923,7 @@ public class AppStateGame : State<ApplicationManager>
 
     private IEnumerator _ReadyGo(Action onFinished)
     {
-        yield return new WaitForSeconds(1.0f);
+        yield return new WaitForSeconds(Constants.timeBeforeReadyGo);
         OnDisplayTutorial(new DisplayTutorialEventArgs());
         App.UI.Game.PlayShowTutorial(() =>
         { 
@@ -998,7 +997,7 @@ public class AppStateGame : State<ApplicationManager>
         shooter = UnityUtility.InstantiateAsset<Shooter>(shooterPrefabPath);
         shooter.Init ();
         shooter.GenerateBalls ();
-        shooter.transform.position = new Vector3(0, 0, 7);
+        shooter.transform.position = new Vector3(0, 0, Constants.shooterHeight);
         
         currentBall = shooter.GetCurrentBall();
         

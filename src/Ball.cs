@@ -195,7 +195,7 @@ public class Ball : MonoBehaviour
             }
             else if (time > 0.5f) {
                 float offset = (time - 0.5f) * 2;
-                var amp = (3.1415927f * 3f / 4f);
+                var amp = (Mathf.PI * 3f / 4f);
                 float ratio = 1 + (1 - Mathf.Sin(amp));
                 float theta = amp * offset;
                 _size = Mathf.Sin(theta) * ratio;
@@ -258,8 +258,8 @@ public class Ball : MonoBehaviour
 
         if (isGhost) {
             time += Time.deltaTime;
-            float theta = time * Mathf.PI * 2 * 1.5f;
-            Vector3 growLocalSize = Vector3.one * (1 + Mathf.Sin(theta) * 0.125f);
+            float theta = time * Mathf.PI * 2 * Constants.ghostAnimationSpeed;
+            Vector3 growLocalSize = Vector3.one * (Constants.ghostBaseScale + Mathf.Sin(theta) * Constants.ghostAnimationRange);
             transform.localScale = growLocalSize;
         }
 

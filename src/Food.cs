@@ -45,7 +45,7 @@ public class Food : MonoBehaviour
 	{
 		this.foodType = foodType;
 		transform.position = startPositionWorld;
-		TransformAnimation.BeginMove(endPositionWorld, 0, (f) => 2f);
+		TransformAnimation.BeginMove(endPositionWorld, 0, (f) => Constants.movementDivisor);
 	}
 
 	private void Start()
@@ -61,9 +61,9 @@ public class Food : MonoBehaviour
 			return;
 		}
 		suckInRequested = true;
-		float time = UnityEngine.Random.Range(0.5f, 1.1f);
-		TransformAnimation.BeginMove(targetLocationWorld, time, (f) => 5f);
-		TransformAnimation.BeginResize(Vector3.zero, time, (f) => f / 250f > 1 ? 1f : 9f);
+		float time = UnityEngine.Random.Range(Constants.timeBeforeSuckInAnimMin, Constants.timeBeforeSuckInAnimMax);
+		TransformAnimation.BeginMove(targetLocationWorld, time, (f) => Constants.beingSuckedInDivisor);
+		TransformAnimation.BeginResize(Vector3.zero, time, (f) => f / 250f > 1 ? 1f : Constants.beingSuckedInSizeDivisor);
 		TransformAnimation.FinishedAnimation += (sender, e) => UnityUtility.DestroyGameObject(this);
 	}
 

@@ -67,16 +67,16 @@ public class MacarouController : MonoBehaviour
 
 	private void Awake()
 	{
-		macarouHost = UnityUtility.InstantiateAsset<MacarouHost>("Circle3Match/Macarou Host", false);
+		macarouHost = UnityUtility.InstantiateAsset<MacarouHost>(Constants.macarouHostPrefab, false);
 		macarouHost.InitTexture(macarouTexture);
 		UnityUtility.AttachChild(transform, macarouHost.transform, AttachChildOptions.ResetLocalTransform);
 		
-		screenCenter = GetPoint("Macarou Floor Center");
+		screenCenter = GetPoint(Constants.macarouFloorCenterPointTag);
 		startPoint = GetPoint(Constants.GetMacarouStartPointTag(index));
 		endGamePoint = GetPoint(Constants.GetMacarouEndGamePointTag(index));
-		jumpInTargetPoint = GetPoint("Macarou Jump In Target");
-		exitTargetPoint = GetPoint("Macarou Exit Target");
-		fullPoint = GetPoint("Macarou Full Point");
+		jumpInTargetPoint = GetPoint(Constants.macarouJumpInTargetTag);
+		exitTargetPoint = GetPoint(Constants.macarouExitTargetTag);
+		fullPoint = GetPoint(Constants.macarouFullPointTag);
 	}
 
 	private void OnDestroy()

@@ -135,7 +135,7 @@ public class MacarouHost : SpriteStudioCharacterBase {
 	}
 	
 	System.Collections.IEnumerator _MakeNormalSize() {
-		float totalTime = 0.83f;
+		float totalTime = Constants.jumpTime;
         float startTime = Time.time;
         float endTime = startTime + totalTime;
 		while(Time.time <= endTime) {

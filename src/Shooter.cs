@@ -153,7 +153,7 @@ public class Shooter : MonoBehaviour {
         
     public void AddItemBall(Vector3 appearPosition)
     {
-        Ball itemBall = Utility.GenerateBall(5);
+        Ball itemBall = Utility.GenerateBall(Constants.itemBallId);
         this.balls.Insert(0, itemBall);
         itemBall.transform.position = ballPosition;
         

@@ -15,7 +15,7 @@ public class Utility {
 
 	public static Ball GenerateRandomBall() {
 		// The upper bound is exclusive, so the id is 0 to 4.
-		int id = Random.Range(0, 5);
+		int id = Random.Range(0, Constants.ballTypes);
 		return GenerateBall(id);
 	}
 
@@ -34,7 +34,7 @@ public class Utility {
 		if(id < Constants.ballMaterials.Length) {
 			m = (Material)Resources.Load(Constants.ballMaterials[id]);
 		} else {
-			m = (Material)Resources.Load("Circle3Match/Ball/Ball_Item");
+			m = (Material)Resources.Load(Constants.itemMaterial);
 			b.isItem = true;
 		}
 		b.Init(id, m);

@@ -14,9 +14,9 @@ namespace Telsatix.GameLibrary
     {
         protected override void Emit(LogRecord record)
         {
-            if (record.level < 30) {
+            if (record.level < LogLevel.warning) {
                 Debug.Log(Format(record));
-            } else if (record.level < 40) {
+            } else if (record.level < LogLevel.error) {
                 Debug.LogWarning(Format(record));
             } else {
                 Debug.LogError(Format(record));
@@ -87,12 +87,12 @@ namespace Telsatix.GameLibrary
         {
             _loggers = new Dictionary<string, Logger>();
             _levelNames = new Dictionary<int, string> {
-                {0, "NOTSET"},
-                {10, "DEBUG"},
-                {20, "INFO"},
-                {30, "WARNING"},
-                {40, "ERROR"},
-                {50, "CRITICAL"},
+                {LogLevel.notSet, "NOTSET"},
+                {LogLevel.debug, "DEBUG"},
+                {LogLevel.info, "INFO"},
+                {LogLevel.warning, "WARNING"},
+                {LogLevel.error, "ERROR"},
+                {LogLevel.critical, "CRITICAL"},
             };
             _disabledLevel = 0;
         }
@@ -161,7 +161,7 @@ namespace Telsatix.GameLibrary
 #if UNITY_EDITOR
             stackTrace = new StackTrace(true);
 #endif
-            GetLogger().Log(10, message, args, stackTrace, null);
+            GetLogger().Log(LogLevel.debug, message, args, stackTrace, null);
         }
 
         public static void LogInfo(string message, params object[] args)
@@ -170,7 +170,7 @@ namespace Telsatix.GameLibrary
 #if UNITY_EDITOR
             stackTrace = new StackTrace(true);
 #endif
-            GetLogger().Log(20, message, args, stackTrace, null);
+            GetLogger().Log(LogLevel.info, message, args, stackTrace, null);
         }
 
         public static void LogWarning(string message, params object[] args)
@@ -179,7 +179,7 @@ namespace Telsatix.GameLibrary
 #if UNITY_EDITOR
             stackTrace = new StackTrace(true);
 #endif
-            GetLogger().Log(30, message, args, stackTrace, null);
+            GetLogger().Log(LogLevel.warning, message, args, stackTrace, null);
         }
 
         public static void LogError(string message, params object[] args)
@@ -188,7 +188,7 @@ namespace Telsatix.GameLibrary
 #if UNITY_EDITOR
             stackTrace = new StackTrace(true);
 #endif
-            GetLogger().Log(40, message, args, stackTrace, null);
+            GetLogger().Log(LogLevel.error, message, args, stackTrace, null);
         }
 
         public static void LogCritical(string message, params object[] args)
@@ -197,7 +197,7 @@ namespace Telsatix.GameLibrary
 #if UNITY_EDITOR
             stackTrace = new StackTrace(true);
 #endif
-            GetLogger().Log(50, message, args, stackTrace, null);
+            GetLogger().Log(LogLevel.critical, message, args, stackTrace, null);
         }
 
         public static void LogException(Exception exception, string message, params object[] args)
@@ -206,7 +206,7 @@ namespace Telsatix.GameLibrary
 #if UNITY_EDITOR
             stackTrace = new StackTrace(true);
 #endif
-            GetLogger().Log(40, message, args, stackTrace, exception);
+            GetLogger().Log(LogLevel.error, message, args, stackTrace, exception);
         }
 
         private static IEnumerable<string> GetParentLoggerNames(string name)
@@ -289,7 +289,7 @@ namespace Telsatix.GameLibrary
 #if UNITY_EDITOR
             stackTrace = new StackTrace(true);
 #endif
-            this.Log(10, message, args, stackTrace, null);
+            this.Log(LogLevel.debug, message, args, stackTrace, null);
         }
 
         public void LogInfo(string message, params object[] args)
@@ -298,7 +298,7 @@ namespace Telsatix.GameLibrary
 #if UNITY_EDITOR
             stackTrace = new StackTrace(true);
 #endif
-            this.Log(20, message, args, stackTrace, null);
+            this.Log(LogLevel.info, message, args, stackTrace, null);
         }
 
         public void LogWarning(string message, params object[] args)
@@ -307,7 +307,7 @@ namespace Telsatix.GameLibrary
 #if UNITY_EDITOR
             stackTrace = new StackTrace(true);
 #endif
-            this.Log(30, message, args, stackTrace, null);
+            this.Log(LogLevel.warning, message, args, stackTrace, null);
         }
 
         public void LogError(string message, params object[] args)
@@ -316,7 +316,7 @@ namespace Telsatix.GameLibrary
 #if UNITY_EDITOR
             stackTrace = new StackTrace(true);
 #endif
-            this.Log(40, message, args, stackTrace, null);
+            this.Log(LogLevel.error, message, args, stackTrace, null);
         }
 
         public void LogCritical(string message, params object[] args)
@@ -325,7 +325,7 @@ namespace Telsatix.GameLibrary
 #if UNITY_EDITOR
             stackTrace = new StackTrace(true);
 #endif
-            this.Log(50, message, args, stackTrace, null);
+            this.Log(LogLevel.critical, message, args, stackTrace, null);
         }
 
         public void LogException(Exception exception, string message, params object[] args)
@@ -334,7 +334,7 @@ namespace Telsatix.GameLibrary
 #if UNITY_EDITOR
             stackTrace = new StackTrace(true);
 #endif
-            this.Log(40, message, args, stackTrace, exception);
+            this.Log(LogLevel.error, message, args, stackTrace, exception);
         }
 
         public void Log(int level, string message, object[] args, StackTrace stackTrace, Exception exception)
