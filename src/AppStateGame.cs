@@ -1035,87 +1035,87 @@ public class AppStateGame : State<ApplicationManager>
 
     private void OnGameAppear(GameAppearEventArgs e)
     {
-        Telsatix.GameLibrary.SaveInvokeEvent.SafeInvoke(GameAppear, this, e);
+        SafeInvokeEvent.SafeInvoke(GameAppear, this, e);
     }
 
     private void OnDisplayTutorial(DisplayTutorialEventArgs e)
     {
-        Telsatix.GameLibrary.SaveInvokeEvent.SafeInvoke(DisplayTutorial, this, e);
+        SafeInvokeEvent.SafeInvoke(DisplayTutorial, this, e);
     }
 
     private void OnHideTutorial(HideTutorialEventArgs e)
     {
-        Telsatix.GameLibrary.SaveInvokeEvent.SafeInvoke(HideTutorial, this, e);
+        SafeInvokeEvent.SafeInvoke(HideTutorial, this, e);
     }
 
     private void OnDisplayReady(DisplayReadyEventArgs e)
     {
-        Telsatix.GameLibrary.SaveInvokeEvent.SafeInvoke(DisplayReady, this, e);
+        SafeInvokeEvent.SafeInvoke(DisplayReady, this, e);
     }
 
     private void OnDisplayGo(DisplayGoEventArgs e)
     {
-        Telsatix.GameLibrary.SaveInvokeEvent.SafeInvoke(DisplayGo, this, e);
+        SafeInvokeEvent.SafeInvoke(DisplayGo, this, e);
     }
     
     private void OnItemAppearing(ItemAppearingEventArgs e)
     {
-        Telsatix.GameLibrary.SaveInvokeEvent.SafeInvoke(ItemAppearing, this, e);
+        SafeInvokeEvent.SafeInvoke(ItemAppearing, this, e);
     }
 
     private void OnItemAppeared(ItemAppearedEventArgs e)
     {
-        Telsatix.GameLibrary.SaveInvokeEvent.SafeInvoke(ItemAppeared, this, e);
+        SafeInvokeEvent.SafeInvoke(ItemAppeared, this, e);
     }
 
     private void OnDropLaunch(DropLaunchEventArgs e)
     {
-        Telsatix.GameLibrary.SaveInvokeEvent.SafeInvoke(DropLaunch, this, e);
+        SafeInvokeEvent.SafeInvoke(DropLaunch, this, e);
     }
 
     private void OnDropHit(DropHitEventArgs e)
     {
-        Telsatix.GameLibrary.SaveInvokeEvent.SafeInvoke(DropHit, this, e);
+        SafeInvokeEvent.SafeInvoke(DropHit, this, e);
     }
 
     private void OnRemovedFromCircle(RemovedFromCircleEventArgs e)
     {
-        Telsatix.GameLibrary.SaveInvokeEvent.SafeInvoke(RemovedFromCircle, this, e);
+        SafeInvokeEvent.SafeInvoke(RemovedFromCircle, this, e);
     }
 
     private void OnRemovedAllFromCircle(RemovedAllFromCircleEventArgs e)
     {
-        Telsatix.GameLibrary.SaveInvokeEvent.SafeInvoke(RemovedAllFromCircle, this, e);
+        SafeInvokeEvent.SafeInvoke(RemovedAllFromCircle, this, e);
     }
 
     private void OnCircleGenerated(CircleGeneratedEventArgs e)
     {
-        Telsatix.GameLibrary.SaveInvokeEvent.SafeInvoke(CircleGenerated, this, e);
+        SafeInvokeEvent.SafeInvoke(CircleGenerated, this, e);
     }
 
     private void OnCircleSnapped(CircleSnappedEventArgs e)
     {
-        Telsatix.GameLibrary.SaveInvokeEvent.SafeInvoke(CircleSnapped, this, e);
+        SafeInvokeEvent.SafeInvoke(CircleSnapped, this, e);
     }
     
     private void OnGameRetry(GameRetryEventArgs e)
     {
-        Telsatix.GameLibrary.SaveInvokeEvent.SafeInvoke(GameRetry, this, e);
+        SafeInvokeEvent.SafeInvoke(GameRetry, this, e);
     }
 
     private void OnGameStarted(GameStartedEventArgs e)
     {
-        Telsatix.GameLibrary.SaveInvokeEvent.SafeInvoke(GameStarted, this, e);
+        SafeInvokeEvent.SafeInvoke(GameStarted, this, e);
     }
 
     private void OnGameCompleted(GameCompletedEventArgs e)
     {
-        Telsatix.GameLibrary.SaveInvokeEvent.SafeInvoke(GameCompleted, this, e);
+        SafeInvokeEvent.SafeInvoke(GameCompleted, this, e);
     }
 
     private void OnGameOver(GameOverEventArgs e)
     {
-        Telsatix.GameLibrary.SaveInvokeEvent.SafeInvoke(GameOver, this, e);
+        SafeInvokeEvent.SafeInvoke(GameOver, this, e);
     }
 }
 

@@ -54,6 +54,6 @@ public class FallingObjectSpawner : AppStateGameEventReceiverBase, ISingletonBeh
 	
 	private void OnFallingObjectsAppeared(FallingObjectsAppearedEventArgs e)
 	{
-		SaveInvokeEvent.SafeInvoke(FallingObjectsAppeared, this, e);
+		SafeInvokeEvent.SafeInvoke(FallingObjectsAppeared, this, e);
 	}
 }

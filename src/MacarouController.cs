@@ -334,12 +334,12 @@ public class MacarouController : MonoBehaviour
 
 	private void OnMacarouAppear(MacarouAppearEventArgs e)
 	{
-		SaveInvokeEvent.SafeInvoke(MacarouAppear, this, e);
+		SafeInvokeEvent.SafeInvoke(MacarouAppear, this, e);
 	}
 
 	private void OnMacarouDisappeared(MacarouDisappearedEventArgs e)
 	{
-		SaveInvokeEvent.SafeInvoke(MacarouDisappeared, this, e);
+		SafeInvokeEvent.SafeInvoke(MacarouDisappeared, this, e);
 	}
 
 	#endregion

@@ -132,7 +132,7 @@ public class MacarouManager : AppStateGameEventReceiverBase, ISingletonBehaviour
 		var controllerSender = (MacarouController)sender;
 		controllerSender.MacarouAppear -= HandleCurrentMacarouControllerMacarouAppear;
 
-		SaveInvokeEvent.SafeInvoke(MacarouAppear, sender, e);
+		SafeInvokeEvent.SafeInvoke(MacarouAppear, sender, e);
 	}
 
 	void HandleCurrentMacarouControllerMacarouDisappeared (object sender, MacarouDisappearedEventArgs e)
@@ -140,6 +140,6 @@ public class MacarouManager : AppStateGameEventReceiverBase, ISingletonBehaviour
 		var controllerSender = (MacarouController)sender;
 		controllerSender.MacarouDisappeared -= HandleCurrentMacarouControllerMacarouDisappeared;
 		
-		SaveInvokeEvent.SafeInvoke(MacarouDisappeared, sender, e);
+		SafeInvokeEvent.SafeInvoke(MacarouDisappeared, sender, e);
 	}
 }

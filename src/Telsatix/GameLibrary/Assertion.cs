@@ -38,17 +38,16 @@ namespace Telsatix.GameLibrary
 
         public static void AssertEqual<T>(T a, T b)
         {
-            // matched is true when the values differ; IEquatable<T>.Equals is used when a
-            // implements it, and object.Equals otherwise.
-            var matched = false;
+            // IEquatable<T>.Equals is used when a implements it, and object.Equals otherwise.
+            var mismatched = false;
             var equat = a as IEquatable<T>;
             if (equat != null) {
-                matched = !equat.Equals(b);
+                mismatched = !equat.Equals(b);
             }
             else {
-                matched = !a.Equals(b);
+                mismatched = !a.Equals(b);
             }
-            if (matched) {
+            if (mismatched) {
                 throw new AssertionException(string.Format("AssertEqual failed: {0} != {1}.", a, b));
             }
         }

@@ -30,8 +30,8 @@ namespace Telsatix.GameLibrary.StreamFinders
 				return null;
 			}
 			
-			var outputPath = Path.Combine(basePath, path);
-			var assetPath = ToAssetPath(outputPath);
+			var fullPath = Path.Combine(basePath, path);
+			var assetPath = ToAssetPath(fullPath);
 			
 			TextAsset asset = Resources.Load(assetPath, typeof(TextAsset)) as TextAsset;
 			if (asset) {

@@ -9,7 +9,7 @@ namespace Telsatix.GameLibrary
     /// <summary>
     /// イベントが設定されていない場合でも呼び出し可能なクラス
     /// </summary>
-    public static class SaveInvokeEvent
+    public static class SafeInvokeEvent
     {
         public static void SafeInvoke(this EventHandler handler, object sender, EventArgs e)
         {
