@@ -93,19 +93,19 @@ public class AppStateGame : State<ApplicationManager>
     public event EventHandler<GameAppearEventArgs> GameAppear;
     #endregion
 
-    #region DisplayTutorialEvent Event Event
+    #region DisplayTutorial Event
     public event EventHandler<DisplayTutorialEventArgs> DisplayTutorial;
     #endregion
 
-    #region HideTutorial Event Event
+    #region HideTutorial Event
     public event EventHandler<HideTutorialEventArgs> HideTutorial;
     #endregion
 
-    #region DisplayReady Event Event
+    #region DisplayReady Event
     public event EventHandler<DisplayReadyEventArgs> DisplayReady;
     #endregion
 
-    #region DisplayGo Event Event
+    #region DisplayGo Event
     public event EventHandler<DisplayGoEventArgs> DisplayGo;
     #endregion
 
@@ -977,7 +977,7 @@ public class AppStateGame : State<ApplicationManager>
         circle = UnityUtility.InstantiateAsset<Circle>(circlePrefabPath);
 		GenerateCircle ();
 		
-        circle.onHitDeletage = (ball) => 
+        circle.onHitDelegate = (ball) => 
         {
 			OnHit (ball);
         };

@@ -8,14 +8,14 @@ public class BackgroundScaler : MonoBehaviour
     private void
 	Awake()
 	{
-        float ySizeScale = transform.localScale.x;
-        float xSizeScale = transform.localScale.y;
-        float root = ySizeScale / xSizeScale;
+        float xSizeScale = transform.localScale.x;
+        float ySizeScale = transform.localScale.y;
+        float aspect = xSizeScale / ySizeScale;
         
         float screenRatio = 1f * Screen.width / Screen.height;
         
         float newXSize = uiRoot.activeHeight * screenRatio;
-        float newYSize = newXSize / root;
+        float newYSize = newXSize / aspect;
 
         transform.localScale = new Vector3(newXSize, newYSize, 1);
 	}

@@ -17,7 +17,7 @@ public class Circle : MonoBehaviour {
 	int prevGhostIndex = -1;
 
 	public delegate void OnHitDelegate (Ball ball);
-	public OnHitDelegate onHitDeletage;
+	public OnHitDelegate onHitDelegate;
 
 	public delegate void OnRemoveDelegate (int n, Ball[] balls, Vector3 center, Vector3[] positions, int chainCount, bool removeByItem);
 	public OnRemoveDelegate onRemoveDelegate;
@@ -547,22 +547,22 @@ public class Circle : MonoBehaviour {
 		Vector3 final = Vector3.zero;
 
 		if (positions.Length % 2 == 0) {
-			int x = (positions.Length - 1) / 2;
-			int y = ((positions.Length - 1) / 2) + 1;
+			int lowerMiddle = (positions.Length - 1) / 2;
+			int upperMiddle = ((positions.Length - 1) / 2) + 1;
 
 			if (positions.Length <= 2) {
-				x = 0;
-				y = 1;
+				lowerMiddle = 0;
+				upperMiddle = 1;
 			}
 
-			Vector3 firstPosition = positions[x];
-			Vector3 mPosition = positions[y];
+			Vector3 firstPosition = positions[lowerMiddle];
+			Vector3 mPosition = positions[upperMiddle];
 			final = (firstPosition + mPosition) / 2f;
 			final = Camera.main.WorldToScreenPoint(final);
 		}
 		else {
-			int x = (positions.Length - 1) / 2;
-			final = positions[x];
+			int middle = (positions.Length - 1) / 2;
+			final = positions[middle];
 
 			final = Camera.main.WorldToScreenPoint(final);
 		}
@@ -605,8 +605,8 @@ public class Circle : MonoBehaviour {
 	}
 
 	public void OnHit (Ball ball) {
-		if (onHitDeletage != null) {
-			onHitDeletage(ball);
+		if (onHitDelegate != null) {
+			onHitDelegate(ball);
 		}
 	}
 }

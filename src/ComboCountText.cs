@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class ComboCountText : MonoBehaviour
 {
-    const string comboDegitBase = "text_combo_num";
+    const string comboDigitBase = "text_combo_num";
     const string comboTextBase = "text_combo";
 
     [SerializeField]
@@ -25,14 +25,14 @@ public class ComboCountText : MonoBehaviour
         if (num10 > 0)
         {
             comboCountSprite10.enabled = true;
-            comboCountSprite10.spriteName = string.Format(comboDegitBase + "{0}", num10);
+            comboCountSprite10.spriteName = string.Format(comboDigitBase + "{0}", num10);
             comboCountSprite10.MakePixelPerfect();
         }
         else
         {
             comboCountSprite10.enabled = false;
         }
-        comboCountSprite1.spriteName = string.Format(comboDegitBase + "{0}", num1);
+        comboCountSprite1.spriteName = string.Format(comboDigitBase + "{0}", num1);
         comboCountSprite1.MakePixelPerfect();
 
         if (num1 <= 2)

@@ -59,7 +59,7 @@ public static class Constants {
 	public const int nextDrops = 5;
 	public const float timeBeforeReadyGo = 1f;
 	public const float defaultTime = 30f;
-	public const float clrcleClearTime = 30f;
+	public const float circleClearTime = 30f;
 
 	public const int itemChainCount = 3;
 	

@@ -9,14 +9,13 @@ public static class  RandomPointWithinCollider {
 	public static Vector3 RandomPointWithin(this BoxCollider col) {
 
 		var scale = col.transform.lossyScale;
-		// This is half the size: size (2,4,2) at unit scale gives x and z in [-1,1] and y in
-		// [-2,2].
-		var centerOfCollider = col.size / 2;
-		var scaledCenter = Vector3.Scale(centerOfCollider, scale);
+		// Size (2,4,2) at unit scale gives x and z in [-1,1] and y in [-2,2].
+		var halfSize = col.size / 2;
+		var scaledHalfSize = Vector3.Scale(halfSize, scale);
 
-		var x = Random.Range(-scaledCenter.x,scaledCenter.x);
-		var y = Random.Range(-scaledCenter.y,scaledCenter.y);
-		var z = Random.Range(-scaledCenter.z,scaledCenter.z);
+		var x = Random.Range(-scaledHalfSize.x,scaledHalfSize.x);
+		var y = Random.Range(-scaledHalfSize.y,scaledHalfSize.y);
+		var z = Random.Range(-scaledHalfSize.z,scaledHalfSize.z);
 
 		var randPos = new Vector3(x, y, z) + Vector3.Scale(col.center, scale);
 

@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class UIGooglePlus : UIController
 {
-    bool m_ResultMdoe = false;
+    bool m_ResultMode = false;
 
     bool m_Connected = false;
     [SerializeField]
@@ -59,7 +59,7 @@ public class UIGooglePlus : UIController
 
         Native.SNSTrackPageView("/google");
 
-        if (m_ResultMdoe == true)
+        if (m_ResultMode == true)
         {
             App.GameControl.SendMessage("OnRequestCreateResultGooglePlusMessage", resultDictionary);
         }
@@ -92,7 +92,7 @@ public class UIGooglePlus : UIController
         NGUITools.SetActive(m_SignInButton, false);
         NGUITools.SetActive(m_ShareButton, m_Connected);
 
-        if (m_ResultMdoe == false)
+        if (m_ResultMode == false)
         {
             NGUITools.SetActive(m_SignOutButton, m_Connected);
             NGUITools.SetActive(m_DisconnectButton, m_Connected);
@@ -113,7 +113,7 @@ public class UIGooglePlus : UIController
     {
         set
         {
-            m_ResultMdoe = value;
+            m_ResultMode = value;
         }
     }
 }

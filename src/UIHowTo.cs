@@ -151,7 +151,7 @@ public class UIHowTo : UIController
     }
 
     // チュートリアル移動完了
-    private void OnCompleteMoveHowTwo()
+    private void OnCompleteMoveHowTo()
     {
         this.ButtonLock = false;
     }
@@ -191,7 +191,7 @@ public class UIHowTo : UIController
         this.OnButtonPush(() =>
         {
             float next_pos = this.transform.localPosition.x - m_Grid.cellWidth;
-            iTween.MoveTo(this.gameObject, iTween.Hash("x", next_pos, "islocal", true, "oncomplete", "OnCompleteMoveHowTwo"));
+            iTween.MoveTo(this.gameObject, iTween.Hash("x", next_pos, "islocal", true, "oncomplete", "OnCompleteMoveHowTo"));
         });
     }
 
@@ -201,7 +201,7 @@ public class UIHowTo : UIController
         this.OnButtonPush(() =>
         {
             float next_pos = this.transform.localPosition.x + m_Grid.cellWidth;
-            iTween.MoveTo(this.gameObject, iTween.Hash("x", next_pos, "islocal", true, "oncomplete", "OnCompleteMoveHowTwo"));
+            iTween.MoveTo(this.gameObject, iTween.Hash("x", next_pos, "islocal", true, "oncomplete", "OnCompleteMoveHowTo"));
         });
     }
 
