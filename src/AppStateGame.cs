@@ -659,15 +659,10 @@ public class AppStateGame : State<ApplicationManager>
     	score += (int)(n * chainPointScale);
 
         // On Screen
-        List<Vector3> removeStarPrefabPositions = new List<Vector3>();
-        
         foreach(Vector3 pos in positions)
         {
             SsSprite removeStar = UnityUtility.InstantiateAsset<SsSprite>(removeStarPrefabPath);
             removeStar.transform.position = overlayCamera.ScreenToWorldPoint(pos);
-            
-            // UI
-            removeStarPrefabPositions.Add(overlayCamera.ScreenToWorldPoint(pos));
         }
 
     	if(!removeByItem && chainCount == Constants.itemChainCount)

@@ -25,7 +25,7 @@ public class CameraSizeFixer : MonoBehaviour {
         double calc = baseCameraSize * (baseScreenWidth / baseScreenHeight);
 
         // アスペクトが推奨通りではない時に、補正
-        double calc2 = calc / ((double)Screen.width / (double)Screen.height);
+        double calc2 = calc / ((double)Screen.width / Screen.height);
 
         camera.orthographicSize = (float)calc2;
     }

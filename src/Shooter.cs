@@ -109,7 +109,7 @@ public class Shooter : MonoBehaviour {
 		{
 			// アイテム以外
 			Ball ball = balls[idx];
-            bool isValid = ball.isItem ? true : false;
+            bool isValid = ball.isItem;
 			foreach (int validId in validIds)
 			{
 				// 有効ID

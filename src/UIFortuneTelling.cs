@@ -12,7 +12,7 @@ public class UIFortuneTelling : UIController
         base.Open();
 
         float half_height = Root.manualHeight / 2.0f;
-        float screen_per = (float)Screen.width / (float)Screen.height;
+        float screen_per = (float)Screen.width / Screen.height;
 
         this.m_ToTitleButton.transform.localPosition = new Vector3(-800.0f * screen_per / 2.0f + 24.0f, half_height, this.m_ToTitleButton.transform.localPosition.z);
 

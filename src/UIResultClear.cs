@@ -80,7 +80,7 @@ public class UIResultClear : UIRetryMenuBase
         {
             // Panel Rank holds the rank label and its background, and both are looked up relative
             // to it.
-            m_PanelRank = panelRank.gameObject.gameObject;
+            m_PanelRank = panelRank.gameObject;
             if (m_PanelRank != null)
             {
                 Transform t1 = m_PanelRank.transform.FindChild("Label Rank");

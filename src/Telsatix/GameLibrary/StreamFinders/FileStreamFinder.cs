@@ -13,7 +13,7 @@ namespace Telsatix.GameLibrary.StreamFinders
 
 		public FileStreamFinder (string basePath, bool _isReadOnly = false)
 		{
-			Telsatix.GameLibrary.Contract.AssertArgumentNotNull (basePath, "basePath");
+			Contract.AssertArgumentNotNull (basePath, "basePath");
 
 			this._isReadOnly = _isReadOnly;
 			this.basePath = basePath;
