@@ -22,12 +22,12 @@ public class CameraSizeFixer : MonoBehaviour {
     void Awake()
     {
         // 16:9のアスペクトかつbaseScreen基準で計算
-        double calc = baseCameraSize * (baseScreenWidth / baseScreenHeight);
+        double halfWidth = baseCameraSize * (baseScreenWidth / baseScreenHeight);
 
         // アスペクトが推奨通りではない時に、補正
-        double calc2 = calc / ((double)Screen.width / Screen.height);
+        double orthographicSize = halfWidth / ((double)Screen.width / Screen.height);
 
-        camera.orthographicSize = (float)calc2;
+        camera.orthographicSize = (float)orthographicSize;
     }
 
 
